@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace FastReg
+{
+    public class FastRegTests
+    {
+        [Fact]
+        public void MainWritesGroupsOfEachMatchingLine()
+        {
+            StringWriter output = new StringWriter();
+            Console.SetIn(new StringReader("k1=v1\r\nk2=v2\n\nno match\nk3=v3"));
+            Console.SetOut(output);
+
+            Assert.Equal(0, Program.Main(new string[] { @"(\w+)=(\w+)", ";" }));
+            string nl = Environment.NewLine;
+            Assert.Equal("k1;v1;" + nl + "k2;v2;" + nl + "k3;v3;" + nl, output.ToString());
+        }
+
+        [Fact]
+        public void MainWithoutBothArgumentsReturnsOne()
+        {
+            Assert.Equal(1, Program.Main(new string[] { "(a)" }));
+        }
+
+        [Fact]
+        public void SlowMatchStopsProcess()
+        {
+            FastReg fastReg = new FastReg();
+            fastReg.regexString = "(a+)+$";
+            fastReg.inputString = new string('a', 40) + "!";
+            fastReg.betweenMarkeds = ",";
+
+            Assert.Throws<RegexMatchTimeoutException>(() => fastReg.Process());
+        }
+    }
+}
