@@ -33,10 +33,6 @@ namespace FastReg
 
             actualCnt = 0;
             progressStatusPercent = 0;
-            if (inputFullLength == 0)
-            {
-              return; 
-            }
             while (actualCnt < inputFullLength)
             {
                 // Runs of \r, \n and \0 are skipped here, so blank lines and CRLF pairs never

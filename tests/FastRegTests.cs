@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Xunit;
 
 namespace FastReg
@@ -34,6 +35,20 @@ namespace FastReg
             fastReg.betweenMarkeds = ",";
 
             Assert.Throws<RegexMatchTimeoutException>(() => fastReg.Process());
+        }
+
+        [Fact]
+        public void EmptyInputFinishesTheRun()
+        {
+            FastReg fastReg = new FastReg();
+            fastReg.regexString = "(a)";
+            fastReg.inputString = "";
+            fastReg.regFinishEvent = new ManualResetEvent(false);
+            fastReg.isRunning = true;
+
+            fastReg.Process();
+            Assert.True(fastReg.regFinishEvent.WaitOne(0));
+            Assert.False(fastReg.isRunning);
         }
     }
 }
