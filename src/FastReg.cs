@@ -63,6 +63,8 @@ namespace FastReg
         {
             // For example, 50 characters consumed of 200 gives 25.
             progressStatusPercent = (int)(((float)actualCnt / (float)inputFullLength) * 100.0f);
+            if (SetProgressDelegate != null)
+                SetProgressDelegate(progressStatusPercent);
         }
 
 

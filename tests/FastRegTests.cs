@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -49,6 +50,20 @@ namespace FastReg
             fastReg.Process();
             Assert.True(fastReg.regFinishEvent.WaitOne(0));
             Assert.False(fastReg.isRunning);
+        }
+
+        [Fact]
+        public void ProgressIsReportedAfterEachLine()
+        {
+            List<int> values = new List<int>();
+            FastReg fastReg = new FastReg();
+            fastReg.regexString = "(a)";
+            fastReg.inputString = "a\nb\nc";
+            fastReg.regFinishEvent = new ManualResetEvent(false);
+            fastReg.SetProgressDelegate = values.Add;
+
+            fastReg.Process();
+            Assert.Equal(new int[] { 20, 60, 100 }, values);
         }
     }
 }
