@@ -33,30 +33,36 @@ namespace FastReg
 
             actualCnt = 0;
             progressStatusPercent = 0;
-            while (actualCnt < inputFullLength)
+            // Waiters are released when the input is consumed or a line throws.
+            try
             {
-                // Runs of \r, \n and \0 are skipped here, so blank lines and CRLF pairs never
-                // reach the regex or produce output.
-                actualCnt = DropStartNewlineCharacters(actualCnt);
-                // Input that ends in separators stops here, since no line remains to take.
-                if (actualCnt >= inputFullLength)
-                    break;
-                // k is the index of the next \r, \n or \0, or the input length when the last line
-                // has no terminator.
-                int k = SearchFirstNewLineCharacter(actualCnt);
-                actualLine = inputString.Substring(actualCnt, k - actualCnt);
+                while (actualCnt < inputFullLength)
+                {
+                    // Runs of \r, \n and \0 are skipped here, so blank lines and CRLF pairs never
+                    // reach the regex or produce output.
+                    actualCnt = DropStartNewlineCharacters(actualCnt);
+                    // Input that ends in separators stops here, since no line remains to take.
+                    if (actualCnt >= inputFullLength)
+                        break;
+                    // k is the index of the next \r, \n or \0, or the input length when the last line
+                    // has no terminator.
+                    int k = SearchFirstNewLineCharacter(actualCnt);
+                    actualLine = inputString.Substring(actualCnt, k - actualCnt);
 
                      
-                ProcessOneLine();
+                    ProcessOneLine();
               
-                actualCnt += actualLine.Length;
+                    actualCnt += actualLine.Length;
 
-                CalculateProgressBar();
+                    CalculateProgressBar();
 
+                }
             }
-            isRunning = false;
-            // Waiters are released only after the whole input has been consumed.
-            regFinishEvent.Set();
+            finally
+            {
+                isRunning = false;
+                regFinishEvent.Set();
+            }
         }
 
         private void CalculateProgressBar()

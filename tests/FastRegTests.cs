@@ -28,14 +28,18 @@ namespace FastReg
         }
 
         [Fact]
-        public void SlowMatchStopsProcess()
+        public void SlowMatchStopsProcessAndReleasesWaiters()
         {
             FastReg fastReg = new FastReg();
             fastReg.regexString = "(a+)+$";
             fastReg.inputString = new string('a', 40) + "!";
             fastReg.betweenMarkeds = ",";
+            fastReg.regFinishEvent = new ManualResetEvent(false);
+            fastReg.isRunning = true;
 
             Assert.Throws<RegexMatchTimeoutException>(() => fastReg.Process());
+            Assert.True(fastReg.regFinishEvent.WaitOne(0));
+            Assert.False(fastReg.isRunning);
         }
 
         [Fact]
