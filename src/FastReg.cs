@@ -101,7 +101,7 @@ namespace FastReg
         {
             for (; index < inputString.Length; index++)
             {
-                if (!(inputString[index] != '\r' && inputString[index] != '\n') || inputString[index] == '\0')
+                if (inputString[index] == '\r' || inputString[index] == '\n' || inputString[index] == '\0')
                 {
                     return index;
                 }
@@ -111,7 +111,7 @@ namespace FastReg
 
         bool IsStartNewLineCharacter(int index)
         {   
-            return !(inputString[index] != '\r' && inputString[index] != '\n') || inputString[index] == '\0';
+            return inputString[index] == '\r' || inputString[index] == '\n' || inputString[index] == '\0';
         }
 
         int DropStartNewlineCharacters(int index)
@@ -119,7 +119,7 @@ namespace FastReg
          
             for (; index < inputString.Length; index++)
             {
-                if (!(inputString[index] != '\r' && inputString[index] != '\n') || inputString[index] == '\0')
+                if (inputString[index] == '\r' || inputString[index] == '\n' || inputString[index] == '\0')
                     continue;
                 return index;
             }
