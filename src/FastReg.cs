@@ -68,7 +68,7 @@ namespace FastReg
         private void CalculateProgressBar()
         {
             // For example, 50 characters consumed of 200 gives 25.
-            progressStatusPercent = (int)(((float)actualCnt / (float)inputFullLength) * 100.0f);
+            progressStatusPercent = (int)(((float)actualCnt / inputFullLength) * 100.0f);
             if (SetProgressDelegate != null)
                 SetProgressDelegate(progressStatusPercent);
         }
