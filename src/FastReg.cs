@@ -41,13 +41,13 @@ namespace FastReg
                     // Runs of \r, \n and \0 are skipped here, so blank lines and CRLF pairs never
                     // reach the regex or produce output.
                     actualCnt = DropStartNewlineCharacters(actualCnt);
-                    // Input that ends in separators stops here, since no line remains to take.
+                    // Input that ends in line terminators stops here, since no line remains to take.
                     if (actualCnt >= inputFullLength)
                         break;
-                    // k is the index of the next \r, \n or \0, or the input length when the last line
+                    // lineEnd is the index of the next \r, \n or \0, or the input length when the last line
                     // has no terminator.
-                    int k = SearchFirstNewLineCharacter(actualCnt);
-                    actualLine = inputString.Substring(actualCnt, k - actualCnt);
+                    int lineEnd = SearchFirstNewLineCharacter(actualCnt);
+                    actualLine = inputString.Substring(actualCnt, lineEnd - actualCnt);
 
                      
                     ProcessOneLine();
@@ -78,8 +78,8 @@ namespace FastReg
         {
             // The regex is rebuilt for every line. A match that takes longer than 25 ms throws
             // RegexMatchTimeoutException, which is not caught here, so Process stops.
-            Regex test = new Regex(regexString, RegexOptions.None, TimeSpan.FromMilliseconds(25));
-            Match match = test.Match(actualLine);
+            Regex regex = new Regex(regexString, RegexOptions.None, TimeSpan.FromMilliseconds(25));
+            Match match = regex.Match(actualLine);
 
             if (match.Success)
             {
