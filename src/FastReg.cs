@@ -41,7 +41,7 @@ namespace FastReg
                     // Runs of \r, \n and \0 are skipped here, so blank lines and CRLF pairs never
                     // reach the regex or produce output.
                     actualCnt = DropStartNewlineCharacters(actualCnt);
-                    // Input that ends in line terminators stops here, since no line remains to take.
+                    // Input that ends in separators stops here, since no line remains to take.
                     if (actualCnt >= inputFullLength)
                         break;
                     // lineEnd is the index of the next \r, \n or \0, or the input length when the last line
