@@ -101,7 +101,7 @@ namespace FastReg
         {
             for (; index < inputString.Length; index++)
             {
-                if (inputString[index] == '\r' || inputString[index] == '\n' || inputString[index] == '\0')
+                if (IsStartNewLineCharacter(index))
                 {
                     return index;
                 }
@@ -119,7 +119,7 @@ namespace FastReg
          
             for (; index < inputString.Length; index++)
             {
-                if (inputString[index] == '\r' || inputString[index] == '\n' || inputString[index] == '\0')
+                if (IsStartNewLineCharacter(index))
                     continue;
                 return index;
             }
